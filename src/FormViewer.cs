@@ -68,7 +68,8 @@ namespace Viewer
 		}
 
 		/// <summary>
-		/// Draws the playing field centred in the area and scaled to fit it, then the explosions.
+		/// Draws the playing field centred in the area and scaled to fit it, then the explosions. An
+		/// area with no room inside the margin shows only the background.
 		/// </summary>
 		/// <param name="g">Graphics to draw on</param>
 		/// <param name="size">Size of the area</param>
@@ -80,6 +81,8 @@ namespace Viewer
 
 			Point renderOffset = new Point(size.Width/2, size.Height/2);
 			double renderScale = Math.Min((size.Width - 2*RENDER_MARGIN) / m_simulation.PlayingFieldWidth, (size.Height - 2*RENDER_MARGIN) / m_simulation.PlayingFieldHeight);
+			if (renderScale <= 0)
+				return;
 			m_simulation.Render(g, renderOffset, renderScale);
 
 			foreach (KeyValuePair<DateTime, ViewerClient.ExplosionData> shown in m_explosions)

@@ -77,16 +77,20 @@ namespace Viewer
 			robotPoints[2].Y = (int)(renderPositionY - Math.Sin(m_orientation)*(ROBOT_LENGTH/2)*renderScale - Math.Cos(m_orientation)*(ROBOT_WIDTH/2)*renderScale);
 			robotPoints[3].X = (int)(renderPositionX + Math.Cos(m_orientation)*(ROBOT_LENGTH/2)*renderScale + Math.Sin(m_orientation)*(ROBOT_WIDTH/2)*renderScale);
 			robotPoints[3].Y = (int)(renderPositionY + Math.Sin(m_orientation)*(ROBOT_LENGTH/2)*renderScale - Math.Cos(m_orientation)*(ROBOT_WIDTH/2)*renderScale);
-			g.DrawPolygon(new Pen(m_colour), robotPoints);
+			using (Pen pen = new Pen(m_colour))
+				g.DrawPolygon(pen, robotPoints);
 
 			// Draw robot's name and health
-			g.DrawString(m_name + " (" + (int)m_health + ")", new Font("Verdana", (int)(renderScale/2.5)), new SolidBrush(m_colour), (float)(renderPositionX + renderScale), (float)(renderPositionY - renderScale/2.5));
+			using (Font font = new Font("Verdana", Math.Max(1, (int)(renderScale/2.5))))
+			using (SolidBrush brush = new SolidBrush(m_colour))
+				g.DrawString(m_name + " (" + (int)m_health + ")", font, brush, (float)(renderPositionX + renderScale), (float)(renderPositionY - renderScale/2.5));
 
 			// Draw robot's sensor
 			g.DrawPie(Pens.LightBlue, (float)(renderPositionX-renderScale*m_sensorRange), (float)(renderPositionY-renderScale*m_sensorRange), (float)(2*renderScale*m_sensorRange), (float)(2*renderScale*m_sensorRange), (float)((m_orientation+m_sensorOrientation-m_sensorBeamWidth/2)*180/Math.PI), (float)(m_sensorBeamWidth*180/Math.PI));
 
 			// Draw robot's turret
-			g.DrawLine(new Pen(Brushes.Crimson, 2.0f), renderPositionX, renderPositionY, (int)(renderPositionX + Math.Cos(m_orientation + m_turretOrientation) * TURRET_LENGTH * renderScale), (int)(renderPositionY + Math.Sin(m_orientation + m_turretOrientation) * TURRET_LENGTH * renderScale));
+			using (Pen turretPen = new Pen(Brushes.Crimson, 2.0f))
+				g.DrawLine(turretPen, renderPositionX, renderPositionY, (int)(renderPositionX + Math.Cos(m_orientation + m_turretOrientation) * TURRET_LENGTH * renderScale), (int)(renderPositionY + Math.Sin(m_orientation + m_turretOrientation) * TURRET_LENGTH * renderScale));
 		}
 
 		#region Properties

@@ -18,8 +18,12 @@ namespace Viewer.Tests
 				form.RenderDisplay(g, bitmap.Size);
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(110, 80).ToArgb());
 
-				// 20 x 10 field in 200 x 140 pixels inside the margin: scale 10, centre (110, 80)
+				// A small window: scale 2, then no room inside the margin
 				form.Poll();
+				form.RenderDisplay(g, new Size(60, 40));
+				form.RenderDisplay(g, new Size(60, 20));
+
+				// 20 x 10 field in 200 x 140 pixels inside the margin: scale 10, centre (110, 80)
 				form.RenderDisplay(g, bitmap.Size);
 			}
 			Assert.True(ViewerClientTests.Near(bitmap, 10, 80, Color.DarkBlue), "left border");
