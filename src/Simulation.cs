@@ -44,8 +44,8 @@ namespace Viewer
 			playingFieldPoints[3].X      -= (int)(renderScale * m_playingFieldWidth / 2);
 			playingFieldPoints[3].Y      += (int)(renderScale * m_playingFieldHeight / 2);
 			// The border is 5 pixels wide, so it straddles the field edge.
-			using (Pen blackPen = new Pen(Brushes.DarkBlue, 5.0f))
-				g.DrawPolygon(blackPen, playingFieldPoints);
+			using (Pen borderPen = new Pen(Brushes.DarkBlue, 5.0f))
+				g.DrawPolygon(borderPen, playingFieldPoints);
 
 			// Render robots
 			foreach (Robot robot in m_robots)
