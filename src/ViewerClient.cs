@@ -14,7 +14,7 @@ namespace Viewer
 		/// <summary>
 		/// Default constructor of ViewerClient.
 		/// </summary>
-		public ViewerClient() : base("Viewer", eViewerVersion)
+		public ViewerClient() : base("Viewer", VIEWER_VERSION)
 		{
 
 		}
@@ -146,6 +146,6 @@ namespace Viewer
 		/// Passed to the base client as the protocol version, together with the "Viewer" client
 		/// name.
 		/// </summary>
-		private static int eViewerVersion = 2;
+		private static int VIEWER_VERSION = 2;
 	}
 }
